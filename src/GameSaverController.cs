@@ -23,6 +23,10 @@ public class GameSaverController : MonoBehaviour {
         PlayerData.Init();
     }
 
+    void Update() {
+        PlayerData.UpdateIncome(Time.unscaledDeltaTime);
+    }
+
     /// <summary>
     /// Saves whenever the app loses focus, which on mobile is the usual last chance before being
     /// suspended.

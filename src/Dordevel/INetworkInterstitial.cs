@@ -1,0 +1,7 @@
+namespace Dordevel
+{
+    public interface INetworkInterstitial
+    {
+        void ShowInterstitial();
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a track piece; nothing calls a member through it.
+/// </summary>
+public interface IRollercoasterNode
+{
+}

@@ -161,8 +161,9 @@ namespace Host
                     var text = go.GetComponent<Text>();
                     if (button != null)
                     {
-                        var label = go.GetComponentInChildren<Text>();
-                        output.WriteLine("  button " + ShownName(go) + (label != null ? " \"" + label.text + "\"" : string.Empty) + (button.interactable ? " clickable" : " not clickable"));
+                        var labels = new List<string>();
+                        foreach (var label in go.GetComponentsInChildren<Text>()) labels.Add(label.text);
+                        output.WriteLine("  button " + ShownName(go) + " \"" + string.Join(" | ", labels) + "\"" + (button.interactable ? " clickable" : " not clickable"));
                     }
                     else if (text != null && !string.IsNullOrEmpty(text.text) && go.GetComponentInParent<Button>() == null)
                     {

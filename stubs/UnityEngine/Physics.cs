@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): plain physics. Sphere and box colliders (boxes as the axis-aligned box
-// around their turned shape), rigidbodies that fall under gravity, trigger messages for overlapping pairs and raycasts.
+// around their turned shape), rigidbodies that fall under gravity and stop on solid ground, trigger messages for
+// overlapping pairs and raycasts.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -125,6 +126,20 @@ namespace UnityEngine
             return Mathf.Abs(ca.x - cb.x) < ea.x + eb.x && Mathf.Abs(ca.y - cb.y) < ea.y + eb.y && Mathf.Abs(ca.z - cb.z) < ea.z + eb.z;
         }
 
+        /// <summary>A body's solid collider that meets a solid collider without a body stops there.</summary>
+        static bool Landed(GameObject go)
+        {
+            foreach (var own in go.GetComponentsInChildren<Collider>())
+            {
+                if (own.isTrigger) continue;
+                foreach (var other in Colliders())
+                {
+                    if (!other.isTrigger && other.attachedRigidbody == null && Overlap(own, other)) return true;
+                }
+            }
+            return false;
+        }
+
         static void Send(Collider to, Collider other, string message)
         {
             to.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
@@ -139,7 +154,13 @@ namespace UnityEngine
                 var body = go.GetComponent<Rigidbody>();
                 if (body == null || body.isKinematic || !go.activeInHierarchy) continue;
                 if (body.useGravity) body.velocity += gravity * dt;
-                go.transform.position += body.velocity * dt;
+                var move = body.velocity * dt;
+                go.transform.position += move;
+                if (Landed(go))
+                {
+                    go.transform.position -= move;
+                    body.velocity = Vector3.zero;
+                }
                 var w = body.angularVelocity;
                 if (w.magnitude > 0) go.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * go.transform.rotation;
             }

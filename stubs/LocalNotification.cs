@@ -8,10 +8,8 @@ public class LocalNotification
 
     public class Notification
     {
-        public int Id;
         public long Delay;
         public string Title;
-        public string Text;
     }
 
     public static readonly List<Notification> Scheduled = new List<Notification>();
@@ -19,7 +17,7 @@ public class LocalNotification
     public static void SendNotification(int id, long delaySeconds, string title, string message,
         AndroidSmallIcon smallIcon, Texture2D bigIcon, bool sound, bool vibrate)
     {
-        Scheduled.Add(new Notification { Id = id, Delay = delaySeconds, Title = title, Text = message });
+        Scheduled.Add(new Notification { Delay = delaySeconds, Title = title });
         Debug.Log(string.Format("LocalNotification: scheduled {0} in {1} s: {2} - {3}", id, delaySeconds, title, message));
     }
 

@@ -220,7 +220,7 @@ namespace Tests
                 Open(g, 1, 1);
                 g.Do("click NodeButton2");
                 Level.OnNodeCreate(level1.Nodes[1].Node);
-                Assert.Equal(1, Level.Nodes.Count);
+                Assert.Single(Level.Nodes);
                 Assert.Equal(1, level1.Nodes[1].UsedCount);
                 Assert.Contains("button NodeButton2 \"\" not clickable", g.Look());
                 g.Do("click DestroyButton", "click NodeButton1", "click NodeButton1", "click NodeButton1", "click RemoveLastButton");
@@ -253,7 +253,7 @@ namespace Tests
                 Assert.True(Level.Nodes.Last.Value.IsPregeneratedNode);
                 Assert.Contains("button NodeButton2 \"1\"", g.Look());
                 var look = g.Do("click RemoveLastButton", "look");
-                Assert.Equal(1, Level.Nodes.Count);
+                Assert.Single(Level.Nodes);
                 Assert.Equal("straight", Level.Nodes.Last.Value.Id);
                 Assert.Contains("button NodeButton2 \"2\"", look);
                 Assert.Equal(3, Pieces());

@@ -307,12 +307,6 @@ namespace UnityEngine
             if (y is WaitForSeconds)
             {
                 co.until = Time.time + ((WaitForSeconds)y).seconds;
-                co.realtime = false;
-            }
-            else if (y is WaitForSecondsRealtime)
-            {
-                co.until = Time.unscaledTime + ((WaitForSecondsRealtime)y).seconds;
-                co.realtime = true;
             }
             else if (y is IEnumerator)
             {
@@ -329,7 +323,7 @@ namespace UnityEngine
             foreach (var co in routines.ToArray())
             {
                 if (co.done || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) continue;
-                if (co.waitFor != null ? !co.waitFor.done : co.until > 0 ? (co.realtime ? Time.unscaledTime : Time.time) < co.until : co.frame == Time.frameCount) continue;
+                if (co.waitFor != null ? !co.waitFor.done : co.until > 0 ? Time.time < co.until : co.frame == Time.frameCount) continue;
                 Advance(co);
             }
             routines.RemoveAll(co => co.done || co.owner.destroyed);
@@ -340,9 +334,9 @@ namespace UnityEngine
             invokes.Add(new InvokeCall { owner = owner, method = method, at = Time.time + time, repeat = repeat });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
         }
 
         static void StepInvokes()
@@ -404,7 +398,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             var go = original as GameObject;
             var component = original as Component;
@@ -421,11 +415,6 @@ namespace UnityEngine
             foreach (var pair in map)
             {
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, o => { Object m; return o != null && map.TryGetValue(o, out m) ? m : o; });
-            }
-            if (parent != null)
-            {
-                root.transform.parentTransform = parent;
-                parent.children.Add(root.transform);
             }
             if (Live(root)) WakeTree(root);
             return map[original];

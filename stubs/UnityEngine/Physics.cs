@@ -53,16 +53,14 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Vector3 position { get { return transform.position; } }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
         public Transform transform { get { var body = collider.attachedRigidbody; return body != null ? body.transform : collider.transform; } }
     }
@@ -153,7 +151,7 @@ namespace UnityEngine
             {
                 var body = go.GetComponent<Rigidbody>();
                 if (body == null || body.isKinematic || !go.activeInHierarchy) continue;
-                if (body.useGravity) body.velocity += gravity * dt;
+                body.velocity += gravity * dt;
                 var move = body.velocity * dt;
                 go.transform.position += move;
                 if (Landed(go))
@@ -190,7 +188,6 @@ namespace UnityEngine
         }
 
         public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, Mathf.Infinity, -1); }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask = -1) { return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask); }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask = -1)
         {
@@ -203,7 +200,7 @@ namespace UnityEngine
                 float t;
                 if (col.Shape(out c, out e) ? HitSphere(origin, dir, c, e.x, out t) : HitBox(origin, dir, c, e, out t))
                 {
-                    if (t <= maxDistance) hits.Add(new RaycastHit { collider = col, distance = t, point = origin + dir * t });
+                    if (t <= maxDistance) hits.Add(new RaycastHit { collider = col, distance = t });
                 }
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));

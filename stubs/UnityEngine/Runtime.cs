@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale = 1;
 
@@ -37,8 +36,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
-        Warning,
         Log,
         Exception
     }
@@ -52,8 +49,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString(), LogType.Log); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Write(message.ToString(), LogType.Warning); }
         public static void LogError(object message) { Write(message.ToString(), LogType.Error); }
         public static void LogException(System.Exception exception) { Write(exception.ToString(), LogType.Exception); }
     }
@@ -111,8 +106,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static int GetInt(string key, int defaultValue = 0) { var v = Get(key); return v == null ? defaultValue : int.Parse(v); }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
         public static float GetFloat(string key, float defaultValue = 0) { var v = Get(key); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
@@ -181,10 +174,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
-        Escape,
-        Space,
-        Return
+        Escape
     }
 
     public static class Input
@@ -228,20 +218,13 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
-    public class Material : Object
-    {
-        public Color color = Color.white;
-    }
+    public class Material : Object {}
 
     public class Renderer : Component
     {
         public Material material;
-        public bool enabled = true;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class MeshRenderer : Renderer {}
@@ -252,16 +235,13 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() {}
         public void Clear() {}
     }
 
     public class Animator : Behaviour
     {
-        public string state;
-        public void Play(string stateName) { state = stateName; }
+        public void Play(string stateName) {}
     }
 
     public class AudioClip : Object
@@ -274,7 +254,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1;
-        public bool mute;
         bool playing;
         float startedAt;
 
@@ -299,32 +278,8 @@ namespace UnityEngine
         public HeaderAttribute(string header) {}
     }
 
-    public sealed class TooltipAttribute : System.Attribute
-    {
-        public TooltipAttribute(string tooltip) {}
-    }
-
-    public sealed class SpaceAttribute : System.Attribute {}
-
-    public sealed class RangeAttribute : System.Attribute
-    {
-        public RangeAttribute(float min, float max) {}
-    }
-
     public sealed class ContextMenu : System.Attribute
     {
         public ContextMenu(string itemName) {}
-    }
-
-    public sealed class CreateAssetMenuAttribute : System.Attribute
-    {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
-        public int order { get; set; }
-    }
-
-    public sealed class RequireComponent : System.Attribute
-    {
-        public RequireComponent(System.Type type) {}
     }
 }

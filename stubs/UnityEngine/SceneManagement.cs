@@ -6,8 +6,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -17,7 +16,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { sceneName = name; }
 
         public string name { get { return sceneName; } }
-        public bool isLoaded { get { return sceneName != null && (sceneName == Engine.ActiveScene || sceneName == Engine.DontDestroyScene); } }
     }
 
     public static class SceneManager

@@ -32,22 +32,13 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentTransform == null ? ls : Vector3.Scale(parentTransform.lossyScale, ls); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+        public Transform parent { get { return parentTransform; } }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
-        public void SetAsLastSibling()
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Add(this);
-        }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -85,18 +76,9 @@ namespace UnityEngine
             return new Vector3(Div(p.x, ls.x), Div(p.y, ls.y), Div(p.z, ls.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public void Translate(Vector3 translation) { position += rotation * translation; }
-        public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
 
         internal void CopyPoseFrom(Transform other)
         {
@@ -137,7 +119,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The size is the parent's rect over the anchors plus sizeDelta; positioned by the pivot.
+        /// The size is the parent's rect over the anchors plus sizeDelta.
         /// </summary>
         public Rect rect
         {
@@ -147,7 +129,7 @@ namespace UnityEngine
                 var parentSize = parentRect == null ? Vector2.zero : parentRect.rect.size;
                 var w = parentSize.x * (anchorMax.x - anchorMin.x) + sizeDelta.x;
                 var h = parentSize.y * (anchorMax.y - anchorMin.y) + sizeDelta.y;
-                return new Rect(-pivot.x * w, -pivot.y * h, w, h);
+                return new Rect(w, h);
             }
         }
     }

@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
@@ -24,11 +23,6 @@ namespace UnityEngine.Events
         }
 
         readonly List<PersistentCall> persistent = new List<PersistentCall>();
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         /// <summary>host: a listener as a scene file stores it (target, method, arguments); Instantiate points it at the copy.</summary>
         public void AddPersistentListener(Object target, string method, params object[] args)
@@ -50,10 +44,6 @@ namespace UnityEngine.Events
                 {
                     Debug.LogException(e.InnerException);
                 }
-            }
-            foreach (var call in listeners.ToArray())
-            {
-                call();
             }
         }
 

@@ -79,11 +79,18 @@ namespace Tests
                 look = game.Look();
                 Assert.Contains("screen ParksListScreen", look);
                 Assert.DoesNotContain("ParkLevelsScreen", look);
+                Assert.False(Engine.QuitRequested);
+                game.Do("back");
+                Assert.True(Engine.QuitRequested);
+                Assert.Contains("Application.Quit", game.Log);
+            }
+            using (var game = new Game())
+            {
                 OpenLevel1(game);
                 game.Do("back", "wait 1");
                 Assert.Contains("screen PausePopup", game.Look());
                 game.Do("back", "wait 1");
-                look = game.Look();
+                var look = game.Look();
                 Assert.DoesNotContain("PausePopup", look);
                 Assert.Contains("screen GameScreen", look);
                 Assert.False(Engine.QuitRequested);

@@ -37,7 +37,7 @@ public class DoublerTimer : MonoBehaviour
             Label.text = string.Format(Localizator.localized("increased"), 
                 Mathf.FloorToInt(timeRemaining/60/60),
                 Mathf.FloorToInt(timeRemaining%3600/60),
-                timeRemaining%60
+                Mathf.FloorToInt(timeRemaining%60)
                 );
             if (timeRemaining <= 0)
             {

@@ -353,10 +353,10 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 				}
 				else
 				{
-					// Example: canvas height 1080 plus rect 1080, times scale 1, times pivot 0.5,
-					// gives y = 1080.
-					position.y = (canvasRectTransform.sizeDelta.y + myTransform.rect.height) 
-						* canvasRectTransform.localScale.y * myTransform.pivot.y;
+					// Example: canvas height 1080 plus rect 1080 times pivot 0.5, times scale 1,
+					// gives y = 1620.
+					position.y = (canvasRectTransform.sizeDelta.y + myTransform.rect.height * myTransform.pivot.y) 
+						* canvasRectTransform.localScale.y;
 				}
 				break;
 
@@ -390,8 +390,8 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 				}
 				else
 				{
-					position.x = (canvasRectTransform.sizeDelta.x + myTransform.rect.width) 
-						* canvasRectTransform.localScale.x * myTransform.pivot.x;
+					position.x = (canvasRectTransform.sizeDelta.x + myTransform.rect.width * myTransform.pivot.x) 
+						* canvasRectTransform.localScale.x;
 				}
 
 				break;
@@ -556,11 +556,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 
 	IEnumerator MoveCoroutine(Vector3 position, bool show, Action onEnd = null)
 	{
-		// The animation lasts about ShowTime at constant speed, and the last frame snaps to the
-		// exact target. HideTime is not used here.
+		// The animation lasts about ShowTime, or HideTime when hiding, at constant speed, and the
+		// last frame snaps to the exact target.
 		float distance = (position - _screenMovingTransfrom.position).magnitude;
-		// When ShowTime is 0 the speed is not finite.
-		Vector3 speed = (position - _screenMovingTransfrom.position) / ShowTime;
+		// When that time is 0 the speed is not finite.
+		Vector3 speed = (position - _screenMovingTransfrom.position) / (show ? ShowTime : HideTime);
 
 		while (distance > 0f)
 		{
@@ -616,7 +616,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 	IEnumerator AlphaCoroutine(float alpha, bool show, Action onEnd = null)
 	{
 		float distance = Mathf.Abs(alpha - _canvasGroup.alpha);
-		float speed = (alpha - _canvasGroup.alpha) / ShowTime;
+		float speed = (alpha - _canvasGroup.alpha) / (show ? ShowTime : HideTime);
 
 		while (distance > 0f)
 		{
@@ -664,7 +664,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 	IEnumerator ScaleCoroutine(Vector3 scale, bool show, Action onEnd = null)
 	{
 		float distance = (scale - _screenMovingTransfrom.localScale).magnitude;
-		Vector3 speed = (scale - _screenMovingTransfrom.localScale) / ShowTime;
+		Vector3 speed = (scale - _screenMovingTransfrom.localScale) / (show ? ShowTime : HideTime);
 
 		while (distance > 0f)
 		{

@@ -54,12 +54,13 @@ public class FaderController : MonoBehaviour
     {
         GetImage().color = from;
         // Alpha grows by frame time over duration, so with duration 0.5 at 60 fps it takes about
-        // 30 frames; the final color is never set exactly.
+        // 30 frames; the final color is then set exactly.
         for (float alpha = 0; alpha < 1; alpha += Time.deltaTime / duration)
         {
             GetImage().color = Color.Lerp(from, to, alpha);
             yield return null;
         }
+        GetImage().color = to;
 
         // Only a fade to clear hides the overlay; a fade to black leaves it active and blocking
         // the screen.

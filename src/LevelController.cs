@@ -228,20 +228,6 @@ public class LevelController : MonoBehaviour
             return;
         }
 
-        // Types not listed in levelInfo.Nodes have no limit; listed types stop at Count.
-        for (var i = 0; i < levelInfo.Nodes.Length; i++)
-        {
-            if (node.IsSameType(levelInfo.Nodes[i].Node))
-            {
-                if (levelInfo.Nodes[i].UsedCount >= levelInfo.Nodes[i].Count)
-                {
-                    return;
-                }
-                levelInfo.Nodes[i].UsedCount++;
-                break;
-            }
-        }
-
         Transform begin;
         if (nodes.Count > 0)
         {
@@ -259,6 +245,20 @@ public class LevelController : MonoBehaviour
         else
         {
             begin = StartNode.GetEnd();
+        }
+
+        // Types not listed in levelInfo.Nodes have no limit; listed types stop at Count.
+        for (var i = 0; i < levelInfo.Nodes.Length; i++)
+        {
+            if (node.IsSameType(levelInfo.Nodes[i].Node))
+            {
+                if (levelInfo.Nodes[i].UsedCount >= levelInfo.Nodes[i].Count)
+                {
+                    return;
+                }
+                levelInfo.Nodes[i].UsedCount++;
+                break;
+            }
         }
 
         var nodeObject = Instantiate(node.gameObject);

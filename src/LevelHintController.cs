@@ -63,7 +63,7 @@ public static class LevelHintController
         int i = 0;
         foreach (var o in nodes)
         {
-            if (string.Equals(levelInfo.CorrectWay[i], o.Id))
+            if (i < levelInfo.CorrectWay.Length && string.Equals(levelInfo.CorrectWay[i].Split('|')[0], o.Id))
             {
                 current = o;
                 i++;

@@ -34,15 +34,15 @@ public class ParkLevelsListViewController : CachedMonoBehavoiur
             var item = Instantiate(prefab.gameObject).GetComponent<LevelInfoItemViewController>();
             // i % LevelsInColumn is the column and i / LevelsInColumn the row; with 3 per row,
             // level 7 goes to column 1, row 2.
-            lastLocatedSize = item.LocateAt(
+            lastLocatedSize = Vector2.Max(lastLocatedSize, item.LocateAt(
                 i % LevelsInColumn, 
                 i / LevelsInColumn, 
-                GetComponentCached<ScrollRect>().content);
+                GetComponentCached<ScrollRect>().content));
             item.Init(levels[i], OnClick, i);
             generated.Add(item);
         }
-        // The last tile gives the largest corner; 100 extra pixels leave room at the bottom. With
-        // no levels the content is 100 high.
+        // The largest corner of all tiles gives the size; 100 extra pixels leave room at the
+        // bottom. With no levels the content is 100 high.
         GetComponentCached<ScrollRect>().content.sizeDelta = lastLocatedSize + new Vector2(0, 100);
     }
 

@@ -55,17 +55,16 @@ public class RollercoasterNode : MonoBehaviour, IRollercoasterNode {
 		if (WaypointsParent != null && WaypointsParent.childCount > 0) {
 
 			cachedLengths = new float[WaypointsParent.childCount];
-			// Per-segment lengths are stored for GetPositionAt, but the total is the straight line
-			// from begin to the last waypoint, not the sum of segments. Example: segments 3 and 4
-			// at right angles give total 5, while the segments sum to 7.
-			Vector3 length = (WaypointsParent.GetChild(0).position - GetBegin().position);
-			cachedLengths[0] = length.magnitude;
+			// Per-segment lengths are stored for GetPositionAt, and the total is their sum. Example:
+			// segments 3 and 4 at right angles give total 7.
+			float length = (WaypointsParent.GetChild(0).position - GetBegin().position).magnitude;
+			cachedLengths[0] = length;
 			for (int i = 1; i < WaypointsParent.childCount; i++) {
 				Vector3 subLength = (WaypointsParent.GetChild(i).position - WaypointsParent.GetChild(i - 1).position);
-				length += subLength;
+				length += subLength.magnitude;
 				cachedLengths[i] = subLength.magnitude;
 			}
-			cachedDistance = length.magnitude;
+			cachedDistance = length;
 			return cachedDistance;
 		}
 

@@ -52,6 +52,7 @@ public class StarController : MonoBehaviour
 
         if (IsCollected)
             return false;
+        isCollected = true;
 
         if (tween != null)
             tween.Kill();

@@ -271,6 +271,9 @@ namespace Tests
                 collect.Invoke(level, new object[] { stars[2] });
                 Assert.Equal(new[] { false, true, true }, info.StarCollected);
                 Assert.Equal(2, info.StarsCount);
+                var star = stars[0].GetComponent<StarController>();
+                Assert.True(star.Collect());
+                Assert.False(star.Collect());
                 Menu(g);
                 g.Do("click LevelTile1", "wait 2");
                 stars = (List<GameObject>)typeof(LevelController).GetField("stars", Any).GetValue(Level);
@@ -306,6 +309,16 @@ namespace Tests
                 g.Do("click DestroyButton", "click HintButton");
                 Assert.Equal(3, Hints(true));
                 Assert.Equal(1, Hints(false));
+                LevelHintController.Reset();
+                g.Do("click DestroyButton", "click NodeButton1", "click NodeButton1", "click HintButton");
+                Assert.Equal(2, Hints(true));
+                Near(level.Nodes.Last.Value.GetEnd().position, FirstHint().transform.position);
+                LevelHintController.Reset();
+                World.Parks[0].Levels[0].CorrectWay = new[] { "straight", "turn", "straight" };
+                g.Do("click DestroyButton", "click NodeButton1", "click NodeButton2", "click NodeButton1", "click NodeButton1", "click HintButton");
+                Assert.Equal(4, level.Nodes.Count);
+                Assert.Equal(0, Hints(true));
+                Assert.DoesNotContain(g.Log, l => l.StartsWith("Exception"));
             }
         }
 

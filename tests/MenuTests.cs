@@ -115,6 +115,9 @@ namespace Tests
                 look = g.Do("click BackButton", "wait 1", "look");
                 Assert.Contains("screen ParksListScreen", look);
                 Assert.DoesNotContain("ParkLevelsScreen", look);
+                // Hidden to the right: the panel's left edge is past the 1920 wide canvas.
+                var moving = (RectTransform)Object.FindObjectsOfType<ParkLevelsScreenController>(true)[0].transform.GetChild(0);
+                Assert.True(moving.position.x - moving.rect.width * moving.pivot.x >= 1920);
             }
         }
 
@@ -208,6 +211,9 @@ namespace Tests
                 Assert.Empty(Level.Nodes);
                 Assert.Equal(0, Pieces());
                 Assert.Contains("button NodeButton1 \"99\"", look);
+                g.Do("click NodeButton2");
+                var turn = Level.Nodes.Last.Value;
+                Assert.True((turn.GetEnd().position - turn.GetPositionAt(turn.GetLength())).magnitude < 0.01f);
             }
         }
 

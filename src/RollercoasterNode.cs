@@ -61,8 +61,8 @@ public class RollercoasterNode : MonoBehaviour, IRollercoasterNode {
 			cachedLengths[0] = length;
 			for (int i = 1; i < WaypointsParent.childCount; i++) {
 				Vector3 subLength = (WaypointsParent.GetChild(i).position - WaypointsParent.GetChild(i - 1).position);
-				length += subLength.magnitude;
 				cachedLengths[i] = subLength.magnitude;
+				length += cachedLengths[i];
 			}
 			cachedDistance = length;
 			return cachedDistance;

@@ -51,7 +51,7 @@ namespace Tests
             return ((LinkedList<RollercoasterNode>)typeof(LevelHintController).GetField("hintNodes", Any).GetValue(null)).First.Value;
         }
 
-        static void Near(Vector3 expected, Vector3 actual)
+        internal static void Near(Vector3 expected, Vector3 actual)
         {
             Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
         }

@@ -213,7 +213,7 @@ namespace Tests
                 Assert.Contains("button NodeButton1 \"99\"", look);
                 g.Do("click NodeButton2");
                 var turn = Level.Nodes.Last.Value;
-                Assert.True((turn.GetEnd().position - turn.GetPositionAt(turn.GetLength())).magnitude < 0.01f);
+                LevelTests.Near(turn.GetEnd().position, turn.GetPositionAt(turn.GetLength()));
             }
         }
 

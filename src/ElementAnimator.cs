@@ -64,7 +64,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 	/// <summary>
 	/// On a Canvas this is a created child that holds the content. Otherwise it is this transform.
 	/// </summary>
-	Transform _screenMovingTransfrom; //объект, который будет двигаться, а не панель экрана
+	Transform _screenMovingTransform; //объект, который будет двигаться, а не панель экрана
 	private bool _showNextAfterAnimation;
 
 	public void Init(bool showNextAfterAnim)
@@ -228,7 +228,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 					{
 						// Jump back to the show entry point, so the next Show slides in from its
 						// own side instead of the hide side.
-						_screenMovingTransfrom.position = _startPosition;
+						_screenMovingTransform.position = _startPosition;
 					}
 					InstantHide();
 					if (OnHide != null) OnHide();
@@ -294,15 +294,15 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 				childs[i].SetParent(rt, false);
 			}
 			
-			// Forces the layout to run so _screenMovingTransfrom.position holds the final shown
+			// Forces the layout to run so _screenMovingTransform.position holds the final shown
 			// position before InitAnimations reads it.
 			Canvas.ForceUpdateCanvases();
 
-			_screenMovingTransfrom = rt;
+			_screenMovingTransform = rt;
 		}
 		else
 		{
-			_screenMovingTransfrom = this.transform;
+			_screenMovingTransform = this.transform;
 		}
 
 		InitAnimations();
@@ -314,12 +314,12 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 	{
 		// The current pose is taken as the shown state, so the object must be laid out in its
 		// visible position before the first init.
-		_showPosition = _screenMovingTransfrom.position;
+		_showPosition = _screenMovingTransform.position;
 		_hidePosition = _showPosition;
 		_startPosition = _showPosition;
-		_showSize = _screenMovingTransfrom.localScale;
+		_showSize = _screenMovingTransform.localScale;
 
-		CanvasScaler s = _screenMovingTransfrom.GetComponentInParent<CanvasScaler>();
+		CanvasScaler s = _screenMovingTransform.GetComponentInParent<CanvasScaler>();
 		RectTransform canvasRectTransform = null;
 
 		if (s != null)
@@ -448,11 +448,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 				break;
 
 			case HideSideType.Scale:
-				_screenMovingTransfrom.localScale = _showSize;
+				_screenMovingTransform.localScale = _showSize;
 				break;
 
 			default:
-				_screenMovingTransfrom.position = _showPosition;
+				_screenMovingTransform.position = _showPosition;
 				break;
 		}
 		
@@ -467,11 +467,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 						break;
 
 					case HideSideType.Scale:
-						_screenMovingTransfrom.localScale = _showSize;
+						_screenMovingTransform.localScale = _showSize;
 						break;
 
 					default:
-						_screenMovingTransfrom.position = _showPosition;
+						_screenMovingTransform.position = _showPosition;
 						break;
 				}
 			}
@@ -502,11 +502,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 				break;
 
 			case HideSideType.Scale:
-				_screenMovingTransfrom.localScale = Vector3.zero;
+				_screenMovingTransform.localScale = Vector3.zero;
 				break;
 
 			default:
-				_screenMovingTransfrom.position = _startPosition;
+				_screenMovingTransform.position = _startPosition;
 				break;
 		}
 		
@@ -523,11 +523,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 						break;
 
 					case HideSideType.Scale:
-						_screenMovingTransfrom.localScale = _showSize;
+						_screenMovingTransform.localScale = _showSize;
 						break;
 
 					default:
-						_screenMovingTransfrom.position = _showPosition;
+						_screenMovingTransform.position = _showPosition;
 						break;
 				}
 			}
@@ -558,9 +558,9 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 	{
 		// The animation lasts about ShowTime, or HideTime when hiding, at constant speed, and the
 		// last frame snaps to the exact target.
-		float distance = (position - _screenMovingTransfrom.position).magnitude;
+		float distance = (position - _screenMovingTransform.position).magnitude;
 		// When that time is 0 the speed is not finite.
-		Vector3 speed = (position - _screenMovingTransfrom.position) / (show ? ShowTime : HideTime);
+		Vector3 speed = (position - _screenMovingTransform.position) / (show ? ShowTime : HideTime);
 
 		while (distance > 0f)
 		{
@@ -568,11 +568,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 			distance -= delta.magnitude;
 			if (distance > 0f)
 			{
-				_screenMovingTransfrom.position += delta;
+				_screenMovingTransform.position += delta;
 			}
 			else
 			{
-				_screenMovingTransfrom.position = position;
+				_screenMovingTransform.position = position;
 			}
 			yield return null;
 		}
@@ -594,7 +594,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 				{
 					amplitude = Vector3.zero;
 				}
-				_screenMovingTransfrom.position = position + amplitude * Mathf.Sin(time * 2f * Mathf.PI);
+				_screenMovingTransform.position = position + amplitude * Mathf.Sin(time * 2f * Mathf.PI);
 				yield return null;
 			}
 		}
@@ -663,8 +663,8 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 
 	IEnumerator ScaleCoroutine(Vector3 scale, bool show, Action onEnd = null)
 	{
-		float distance = (scale - _screenMovingTransfrom.localScale).magnitude;
-		Vector3 speed = (scale - _screenMovingTransfrom.localScale) / (show ? ShowTime : HideTime);
+		float distance = (scale - _screenMovingTransform.localScale).magnitude;
+		Vector3 speed = (scale - _screenMovingTransform.localScale) / (show ? ShowTime : HideTime);
 
 		while (distance > 0f)
 		{
@@ -672,11 +672,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 			distance -= delta.magnitude;
 			if (distance > 0f)
 			{
-				_screenMovingTransfrom.localScale += delta;
+				_screenMovingTransform.localScale += delta;
 			}
 			else
 			{
-				_screenMovingTransfrom.localScale = scale;
+				_screenMovingTransform.localScale = scale;
 			}
 			yield return null;
 		}
@@ -698,7 +698,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 				{
 					amplitude = Vector3.zero;
 				}
-				_screenMovingTransfrom.localScale = scale + amplitude * Mathf.Sin(time * 2f * Mathf.PI);
+				_screenMovingTransform.localScale = scale + amplitude * Mathf.Sin(time * 2f * Mathf.PI);
 				yield return null;
 			}
 		}

@@ -35,7 +35,7 @@ public class NotificationsController : MonoBehaviour
 
     void Schedule()
     {
-        long time = GetTimeToEnoughtMoney();
+        long time = GetTimeToEnoughMoney();
         // A result of 0 means coins already suffice or no park qualifies.
         if (time > 0)
         {
@@ -51,7 +51,7 @@ public class NotificationsController : MonoBehaviour
     /// unlocked park. For example, price 1000, 400 coins and 2 coins/sec gives 300 s. Only that
     /// first qualifying park is considered.
     /// </summary>
-    long GetTimeToEnoughtMoney()
+    long GetTimeToEnoughMoney()
     {
         ParkInfo[] parks = ServiceLocator.Instance.ResourceLoader.GetParksCollection();
 

@@ -43,10 +43,10 @@ public class SwipeDetector : MonoBehaviour, IDragHandler, IPointerClickHandler
             return;
         }
 
-        var mousePos = mainCamera.GetCamera().ScreenPointToRay(eventData.position);
+        var ray = mainCamera.GetCamera().ScreenPointToRay(eventData.position);
         // Every object along the ray receives the click, not just the nearest, and the detector's
         // own transform is skipped.
-        var hits = Physics.RaycastAll(mousePos);
+        var hits = Physics.RaycastAll(ray);
 
         foreach (var hit in hits)
         {

@@ -16,7 +16,7 @@ public class TrolleyController : MonoBehaviour {
 	private RollercoasterNode node;
 	private float posInNode;
 	private Vector3 velocity;
-	private float tirstTimeInFlightMode;
+	private float firstTimeInFlightMode;
 
 	private float acceleration = 1;
 	private float speed = 1;
@@ -123,9 +123,9 @@ public class TrolleyController : MonoBehaviour {
 		if (!isFinished) {
 			// Fails three seconds after entering flight mode; the > 1 check treats a zero time as
 			// not in flight.
-			bool isStillInFlightMode = tirstTimeInFlightMode > 1 && Time.time - tirstTimeInFlightMode > 3;
+			bool isStillInFlightMode = firstTimeInFlightMode > 1 && Time.time - firstTimeInFlightMode > 3;
 			if (isStillInFlightMode || transform.position.y < -10) {
-				tirstTimeInFlightMode = 0;
+				firstTimeInFlightMode = 0;
 				isLaunched = false;
 				if (OnFailed != null) OnFailed();
 			}
@@ -141,7 +141,7 @@ public class TrolleyController : MonoBehaviour {
 			Body.velocity = velocity * 50 + new Vector3(0, -5, 0);
 			Body.angularVelocity = new Vector3(0f, UnityEngine.Random.Range(-30, 30), 0f);
 
-			tirstTimeInFlightMode = Time.time;
+			firstTimeInFlightMode = Time.time;
 		}
 	}
 

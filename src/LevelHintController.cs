@@ -22,7 +22,7 @@ public static class LevelHintController
             if (o != null && o.gameObject != null)
                 Object.Destroy(o.gameObject);
         }
-        hintNodes?.Clear();
+        hintNodes.Clear();
     }
 
     /// <summary>

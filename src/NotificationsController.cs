@@ -67,12 +67,10 @@ public class NotificationsController : MonoBehaviour
                 continue;
             if (parks[i].OpenAfterLevel != null && !parks[i].OpenAfterLevel.GetSaveInfo().IsCompleted)
                 continue;
-            long coins = PlayerData.Coins;
-            long coinDiff = parks[i].Price - coins;
+            long coinDiff = parks[i].Price - PlayerData.Coins;
             if (coinDiff > 0)
             {
-                long seconds = Mathf.RoundToInt(coinDiff / coinsPerSec);
-                return seconds;
+                return Mathf.RoundToInt(coinDiff / coinsPerSec);
             }
             break;
         }

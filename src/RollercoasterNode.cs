@@ -60,8 +60,7 @@ public class RollercoasterNode : MonoBehaviour, IRollercoasterNode {
 			float length = (WaypointsParent.GetChild(0).position - GetBegin().position).magnitude;
 			cachedLengths[0] = length;
 			for (int i = 1; i < WaypointsParent.childCount; i++) {
-				Vector3 subLength = (WaypointsParent.GetChild(i).position - WaypointsParent.GetChild(i - 1).position);
-				cachedLengths[i] = subLength.magnitude;
+				cachedLengths[i] = (WaypointsParent.GetChild(i).position - WaypointsParent.GetChild(i - 1).position).magnitude;
 				length += cachedLengths[i];
 			}
 			cachedDistance = length;
@@ -109,7 +108,7 @@ public class RollercoasterNode : MonoBehaviour, IRollercoasterNode {
 	/// </summary>
 	public Vector3 GetPositionAt(float offset) {
 		if (WaypointsParent != null && WaypointsParent.childCount > 0) {
-			float length = GetLength();
+			GetLength();
 			float currentLength = 0;
 			for (int i = 0; i < cachedLengths.Length; i++) {
 				if (offset <= currentLength + cachedLengths[i]) {
